@@ -1,0 +1,6 @@
+public enum AudioState
+{
+	Play,
+	Pause,
+	Stop,
+}

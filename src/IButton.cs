@@ -1,0 +1,8 @@
+public interface IButton
+{
+	void OnDown();
+
+	void OnCancel();
+
+	void OnClick();
+}

@@ -1,0 +1,10 @@
+public interface ISwitch
+{
+    bool IsOnNow();
+
+	void On();
+
+	void Off();
+
+    void PermoDeath();
+}

@@ -1,0 +1,7 @@
+public enum MoveType
+{
+    Up,
+    Down,
+    Right,
+    Left
+}

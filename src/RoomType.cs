@@ -1,0 +1,11 @@
+using UnityEngine;
+public enum RoomType
+{
+	Floor,
+	Lift,
+	None,
+	PlaceForLift,
+	FloorAndPlaceForLift,
+	LiftNotStop,
+    LiftAndFloor
+}
