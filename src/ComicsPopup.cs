@@ -1,3 +1,4 @@
+using Managers.Audio;
 using UnityEngine;
 using System.Collections;
 

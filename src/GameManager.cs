@@ -4,6 +4,7 @@
  * next level and shows the score or comic popup. LoseLevel ends play with the loss popup. Both
  * endings raise WinAction and blur the background with an iTween value tween.
  */
+using Managers.Audio;
 using UnityEngine;
 
 /// <summary>

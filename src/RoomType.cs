@@ -7,5 +7,6 @@ public enum RoomType
 	PlaceForLift,
 	FloorAndPlaceForLift,
 	LiftNotStop,
-    LiftAndFloor
+    LiftAndFloor,
+    Empty
 }

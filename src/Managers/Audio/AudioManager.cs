@@ -12,7 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using AudioItem = UI.HudDataBinding.Audio.AudioItem;
 
 namespace Managers.Audio
 {
@@ -348,9 +347,8 @@ namespace Managers.Audio
         {
             if (_playlist != null && _playlist.Sounds.Count > 0)
             {
-                // Here name is this manager's GameObject name, not the playlist's. The object
-                // survives scene loads until StopPlaylist destroys it.
-                _music = new GameObject("Music_" + name);
+                // The object survives scene loads until StopPlaylist destroys it.
+                _music = new GameObject("Music_" + _playlist.Name);
                 DontDestroyOnLoad(_music);
 
                 _music.AddComponent<AudioSource>();
