@@ -100,7 +100,7 @@ public static class Game
             if (text != null) line += " text \"" + text.text.Replace("\n", " ") + "\"";
             if (go.renderer != null) line += " colour " + go.renderer.material.color;
             var player = go.GetComponent<ClipPlayer>();
-            if (player != null && player.isPlaying && player.enabled) line += " playing " + player.Playing;
+            if (player != null && player.State != null) line += " state " + player.State;
             if (go.audio != null && go.audio.isPlaying) line += " sound " + go.audio.clip.name;
             var blur = go.GetComponent<Blur>();
             if (blur != null && blur.enabled) line += " blur " + blur.blurSize;

@@ -12,7 +12,7 @@
  *   Host.Keys, Host.ButtonsUp, Host.Mouse, Host.MouseDown, Host.MouseHeld, Host.MouseUp: input
  *   Host.Drawn                  the lines, icons and spheres drawn in the last frame
  * and what Unity has elsewhere: AnimationClip.length settable, Animator.Clips (its states), and
- * ClipPlayer.Playing (the clip an Animator or Animation plays now).
+ * ClipPlayer.State (the clip an Animator or Animation played last, whose end it stays at).
  */
 using System;
 using System.Collections;
@@ -46,6 +46,7 @@ namespace UnityEngine
             foreach (var go in Live.Where(g => g.transform.parent == null).ToList()) Object.DestroyNow(go);
             Live.Clear(); Aside.Clear(); Doomed.Clear(); Kept.Clear(); Assets.Clear();
             Time.time = 0; Time.timeScale = 1; Time.frameCount = 0;
+            PendingLevel = -1; Keys.Clear(); ButtonsUp.Clear(); MouseDown = MouseHeld = MouseUp = false;
             Builder = builder; SceneCount = count;
             Load(0);
         }
@@ -658,12 +659,13 @@ namespace UnityEngine
         [NonSerialized] int version;
 
         public bool isPlaying { get { return current != null; } }
-        public string Playing { get { return current == null ? null : current.name; } }
+        public string State { get; private set; }
 
         internal void Run(AnimationClip clip, float normalizedTime)
         {
             version++;
             current = clip;
+            State = clip == null ? null : clip.name;
             time = clip == null ? 0 : clip.length * Math.Max(0, normalizedTime);
             fresh = normalizedTime <= 0;
         }

@@ -33,9 +33,12 @@ public class AudioTests
     }
 
     [Fact]
-    public void EffectsPlayUpToSimulPlayCountAndFreeTheirSlotAfterTheClip()
+    public void EffectsPlayUpToSimulPlayCountAndAmbientLoopsPlayOnTheirObject()
     {
-        Play.Start();
+        Play.Level();
+        var ambient = Play.Find("Ambient").audio;
+        Assert.True(ambient.isPlaying && ambient.loop);
+        Assert.Equal("Wind", ambient.clip.name);
         AudioManager.Instance.Db.SoundClips.First(s => s.Name == "Fall").SimulPlayCount = 2;
         for (int i = 0; i < 3; i++) SoundManager.Instance.FallSound();
         Host.Frame();
@@ -45,5 +48,28 @@ public class AudioTests
         SoundManager.Instance.FallSound();
         Host.Frame();
         Assert.Equal(1, Copies("Fall"));
+    }
+
+    [Fact]
+    public void NothingPlaysWhileEffectsAreOff()
+    {
+        Play.Start();
+        AudioManager.Instance.SoundsEnable = false;
+        SoundManager.Instance.BonusSound();
+        AudioManager.Instance.PlaySound("Bonus", Vector3.zero, -1);
+        Host.Frame();
+        Assert.Equal(0, Copies("Bonus"));
+    }
+
+    [Fact]
+    public void MusicSwitchedOnAfterAStartWithoutItPlaysThePlaylistOfTheScene()
+    {
+        Play.Start();
+        PlayerPrefs.SetInt("Music", 1);
+        Game.Start();
+        Host.Frame();
+        Assert.Null(Play.Find("Music_MainMenu"));
+        AudioManager.Instance.MusicEnable = true;
+        Assert.True(Play.Find("Music_MainMenu").audio.isPlaying);
     }
 }
