@@ -181,7 +181,7 @@ public class JobTests
         Play.Do("right");
         Assert.Equal("Catched", Play.Find<Animator>("Detective").State);
         Play.Do("wait 1");
-        Assert.NotNull(LoosePopup.Instance);
+        Assert.True(LoosePopup.Instance != null);
     }
 
     [Fact]
@@ -260,8 +260,8 @@ public class JobTests
         PlayerPrefs.SetInt("Level16", 1);
         Play.Do("click Play", "click Level15", "click DetectiveButton");
         Play.Do(WinPath);
-        Assert.NotNull(ComicsPopup.Instance);
-        Assert.Null(ScorePopup.Instance);
+        Assert.True(ComicsPopup.Instance != null);
+        Assert.True(ScorePopup.Instance == null);
         Assert.False(AudioManager.Instance.MusicEnable);
         Assert.Equal(0f, Play.Find("RightPanel1").renderer.material.color.a, 3);
         Play.Do("wait 3");
