@@ -120,11 +120,11 @@ public class JobTests
     public void ButtonsAndSwipesMoveBothHeroesMirrored()
     {
         Play.Level();
-        Play.Do("right");
-        Assert.Equal(new[] { 2, 3 }, new[] { Detective.x, Girl.x });
+        Play.Do("right", "drag 100 300 300 310");
+        Assert.Equal(new[] { 3, 2 }, new[] { Detective.x, Girl.x });
         Play.Do("drag 300 300 100 310");
-        Assert.Equal(new[] { 1, 4 }, new[] { Detective.x, Girl.x });
-        Assert.Equal(Play.Find("TileL41").transform.position.x - 0.3f, Detective.transform.position.x, 3);
+        Assert.Equal(new[] { 2, 3 }, new[] { Detective.x, Girl.x });
+        Assert.Equal(Play.Find("TileL42").transform.position.x - 0.3f, Detective.transform.position.x, 3);
     }
 
     [Fact]
@@ -190,10 +190,12 @@ public class JobTests
         Play.Level();
         Play.Do("right", "right", "right", "right", "click McLeft", "click LeftRoom");
         Assert.NotNull(Play.Find("McLeftAim"));
-        Play.Do("click McLeft", "click AutoBeamL", "wait 4");
-        Assert.False(Play.Find<BeamTrap>("AutoBeamL").IsOnNow());
+        Play.Do("click McLeft", "click AutoBeamL", "left");
         Assert.Equal(0, HUDScren.Instance.McLeft.Charges);
         Assert.NotNull(Play.Find("McLeftEffect"));
+        var beam = Play.Find<BeamTrap>("AutoBeamL");
+        Play.Do("wait 17");
+        Assert.DoesNotContain(true, Enumerable.Range(0, 4).Select(i => { Play.Do("wait 1"); return beam.IsOnNow(); }).ToList());
 
         Play.Level("GirlButton");
         Play.Do("left", "left", "left", "left", "click LeRight");
