@@ -28,7 +28,7 @@ public class iTween : MonoBehaviour
 
     static iTween Launch(GameObject target, string kind, Hashtable args)
     {
-        foreach (var old in target.GetComponents().Where(t => t.kind == kind).ToList()) DestroyNow(old);
+        foreach (var old in target.Tweens().Where(t => t.kind == kind).ToList()) DestroyNow(old);
         var tween = target.AddComponent<iTween>();
         tween.kind = kind;
         tween.args = args;
@@ -100,7 +100,7 @@ public class iTween : MonoBehaviour
 
     public static void StopByName(GameObject target, string name)
     {
-        foreach (var tween in target.GetComponents().Where(t => (string)t.args["name"] == name).ToList()) DestroyNow(tween);
+        foreach (var tween in target.Tweens().Where(t => (string)t.args["name"] == name).ToList()) DestroyNow(tween);
     }
 
     void Update()
@@ -117,7 +117,7 @@ public class iTween : MonoBehaviour
 
 static class TweenTargets
 {
-    public static iTween[] GetComponents(this GameObject go)
+    public static iTween[] Tweens(this GameObject go)
     {
         return go.Components.OfType<iTween>().ToArray();
     }
