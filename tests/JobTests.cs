@@ -2,13 +2,11 @@ using System.Linq;
 using Managers.Audio;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>One test a job of shared/jobs.md, played through the start's scenes and commands.</summary>
 public class JobTests
 {
-    static PlayerBehaviour Detective { get { return GameManager.Instance.Detective; } }
-    static PlayerBehaviour Girl { get { return GameManager.Instance.Girl; } }
-
     static bool Active(string parent, string child)
     {
         return Play.Find(parent).transform.FindChild(child).gameObject.activeSelf;

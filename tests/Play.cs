@@ -10,6 +10,8 @@ using Xunit;
 static class Play
 {
     public static StringWriter Out;
+    public static PlayerBehaviour Detective { get { return GameManager.Instance.Detective; } }
+    public static PlayerBehaviour Girl { get { return GameManager.Instance.Girl; } }
 
     public static void Start(params string[] commands)
     {

@@ -1,13 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The rules the jobs rest on: moves, lifts, buttons, traps, winning, losing and level buttons.</summary>
 public class RuleTests
 {
-    static PlayerBehaviour Detective { get { return GameManager.Instance.Detective; } }
-    static PlayerBehaviour Girl { get { return GameManager.Instance.Girl; } }
-
     [Theory]
     [InlineData("left left", false, 0, 4)]
     [InlineData("right", true, 1, 4)]
