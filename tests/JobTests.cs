@@ -74,6 +74,10 @@ public class JobTests
         Assert.Equal("MainTheme2", theme.clip.name);
         Assert.Equal(AudioManager.Instance.MinMusicVolume, theme.volume);
         Assert.True(theme.isPlaying);
+        Play.Do("click DetectiveButton", "click Replay");
+        Assert.Equal("MainTheme1", Play.Find("Music_MainTheme").audio.clip.name);
+        Play.Do("wait 5");
+        Assert.Equal("MainTheme2", Play.Find("Music_MainTheme").audio.clip.name);
     }
 
     [Fact]

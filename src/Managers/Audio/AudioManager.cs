@@ -353,6 +353,7 @@ namespace Managers.Audio
 
                 _music.AddComponent<AudioSource>();
                 // Every playlist starts on its first track; only the later tracks are random.
+                _trackIndex = 0;
                 _music.audio.clip = _playlist.Sounds[0].Clip;
                 _music.audio.volume = MusicVolume;
 
