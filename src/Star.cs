@@ -10,7 +10,7 @@ public class Star : MonoBehaviour {
 	}
 	public void Collect(){
 		Vector3 targetPos = GameManager.Instance.StarFlyPos.position;
-		iTween.MoveAdd(tr.gameObject, iTween.Hash("amount", targetPos, "time", Time, "easetype", easeType, "oncomplete", "EndAction"));
+		iTween.MoveTo(tr.gameObject, iTween.Hash("position", targetPos, "time", Time, "easetype", easeType, "oncomplete", "EndAction"));
 	}
 
 	private void EndAction(){

@@ -148,7 +148,11 @@ public class JobTests
     public void StarsFlyAndCountAndThePillChargesTheAbility()
     {
         Play.Level();
-        Play.Do("right");
+        var star = Play.Find("Star1").transform;
+        var last = star.position;
+        Host.ButtonsUp.Add("Right");
+        for (; star; Host.Frame()) last = star.position;
+        Assert.True(Vector3.Distance(GameManager.Instance.StarFlyPos.position, last) < 0.2f);
         Assert.Equal(1, GameManager.Instance.StartPicked);
         Assert.Null(Play.Find("Star1"));
         Play.Do("right", "right", "right");
@@ -289,6 +293,8 @@ public class JobTests
         Play.Do("wait 4");
         Assert.Null(Play.Find("LeftSwipe"));
         Assert.Null(Play.Find("PlayerSelect"));
+        Play.Do("click Replay");
+        Assert.Single(PlayerAbility.OnMcLeftAbilityClick.GetInvocationList());
     }
 
     [Fact]
