@@ -93,6 +93,12 @@ public class TutorialManager : MonoBehaviour {
 		PlayerAbility.OnMcLeftAbilityClick += OnMcLeftAbilityClick;
     }
 
+	void OnDestroy()
+	{
+		PlayerAbility.OnLeRightAbilityUse -= OnLeRightAbility;
+		PlayerAbility.OnMcLeftAbilityClick -= OnMcLeftAbilityClick;
+	}
+
 	bool isInted;
 
 	void Update()
@@ -141,7 +147,7 @@ public class TutorialManager : MonoBehaviour {
 	{
 		if(UpSwipe != null)
 		{
-			if (InversedSwipe.gameObject.activeSelf)
+			if (InversedSwipe != null && InversedSwipe.gameObject.activeSelf)
 			{
 				InversedSwipe.StartDissolve();
 			}
