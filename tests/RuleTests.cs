@@ -34,13 +34,15 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData("left up", 2)]
-    [InlineData("left up up", 2)]
-    [InlineData("left up down", 4)]
-    [InlineData("left up right left", 4)]
-    public void LiftsStopAtTheNextStopAndAFallEndsOnTheLiftBelow(string moves, int floor)
+    [InlineData("left up", 2, false)]
+    [InlineData("left up up", 2, false)]
+    [InlineData("left up down", 4, false)]
+    [InlineData("left up right left", 4, false)]
+    [InlineData("right", 4, true)]
+    public void LiftsStopAtTheNextStopAndAFallEndsOnTheLiftBelowOrTheBottomFloor(string moves, int floor, bool bottomShaft)
     {
         Play.Level();
+        if (bottomShaft) Detective.MyRoom.RoomCells[4].FloorCell[2].TypeCell = RoomType.LiftNotStop;
         Play.Do(moves.Split(' '));
         Play.Do("wait 1");
         Assert.Equal(floor, Detective.y);
@@ -150,7 +152,7 @@ public class RuleTests
     [Theory]
     [InlineData(1, false, 2, 2)]
     [InlineData(3, false, 1, 0)]
-    [InlineData(3, true, 1, 3)]
+    [InlineData(3, true, 1, 0)]
     public void ALossIsCountedAndWithThreeCountedReturnsToLevelSelect(int tries, bool wonBefore, int scene, int triesAfter)
     {
         Play.Level();
