@@ -104,10 +104,10 @@ public class LevelLoadButton : ButtonScaleAnimation {
         {
             StarFizzTwo.SetActive(true);
             yield return new WaitForSeconds(1);
-            if (_currentAnimStarCount == _starCount)
-            {
-                yield break;
-            }
+        }
+        if (_currentAnimStarCount == _starCount)
+        {
+            yield break;
         }
         _currentAnimStarCount++;
         StarFizzThree.SetActive(true);
