@@ -35,6 +35,7 @@ public class LoosePopup : MonoBehaviour {
         {
             if(PlayerPrefs.HasKey("Win" + Application.loadedLevel))
             {
+                PlayerPrefs.DeleteKey("LevelTry" + Application.loadedLevel);
                 Application.LoadLevel(1);
                 return;
             }
