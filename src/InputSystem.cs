@@ -54,7 +54,7 @@ public class InputSystem : MonoBehaviour {
             {
                 var avatar = itemGO.GetComponent<BeamTrap>();
                 if (avatar != null) { avatar.PermoDeath(); }
-                var detective = itemGO.GetComponent<BeamTrap>();
+                var detective = itemGO.GetComponent<BlockTrap>();
                 if (detective != null) { detective.PermoDeath();  }
             }
         }
