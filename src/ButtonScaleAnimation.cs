@@ -24,6 +24,7 @@ public class ButtonScaleAnimation : GuiButton {
     {
         base.OnClick();
         animationState = 2;
+        t = 0;
         currentScale = scaleValue;
     }
 

@@ -58,7 +58,7 @@ public class HUDScren : MonoBehaviour {
         Color aClear = Color.black;
         aClear.a = 0;
         Color aOpaque = aClear;
-        aOpaque.a = 255;
+        aOpaque.a = 1;
         Fade.FadeTo(McLeftAbilityEffectGO, aOpaque, aClear, 1.5f);
     }
     #endregion

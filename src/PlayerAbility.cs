@@ -71,6 +71,8 @@ public class PlayerAbility : ButtonScaleAnimation {
             yield return new WaitForSeconds(AbilityTime);
             GameManager.Instance.Detective.PositiveDirection = Mc;
             GameManager.Instance.Girl.PositiveDirection = Le;
+            // The charge was taken at the start; IsUsed takes one more, so it is given back here.
+            Charges++;
             IsUsed();
             renderer.material.SetFloat("_Length", 1);
             Fade.PuchScale(SpellIcon);

@@ -16,7 +16,7 @@ public class RobotBehaviour : MonoBehaviour
     private readonly string turnLeft = "TurnToLeft";
     private readonly string turnRight = "TurnToRight";
     private readonly string reactLeft = "ReactLeft";
-    private readonly string reactRight = "ReactLeft";
+    private readonly string reactRight = "ReactRight";
 
     [HideInInspector]
     public Room MyRoom;

@@ -36,6 +36,10 @@ public class ScorePopup : MonoBehaviour {
             {
                 LevelSelect.OnClickAction -= OnLevelSelect;
             }
+            if (NextLevel != null)
+            {
+                NextLevel.OnClickAction -= OnNextLevel;
+            }
         }
 
     #region building and initing

@@ -20,6 +20,10 @@ public class SimpleController : MonoBehaviour {
         _controller.Config.SetFloat("Gesture.Swipe.MinVelocity", 300.0f);
         _controller.Config.Save();
     }
+    void OnDestroy()
+    {
+        _controller.Dispose();
+    }
     void Update()
     {
         _frame = _controller.Frame();

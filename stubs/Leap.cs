@@ -67,5 +67,10 @@ namespace Leap
             pending.Clear();
             return new Frame(gestures);
         }
+
+        public void Dispose()
+        {
+            enabled.Clear();
+        }
     }
 }
