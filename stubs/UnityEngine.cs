@@ -831,7 +831,6 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Clamp(int value, int min, int max) { return Math.Min(Math.Max(value, min), max); }
-        public static int Min(int a, int b) { return Math.Min(a, b); }
     }
 
     public class WaitForSeconds
