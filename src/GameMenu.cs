@@ -81,7 +81,7 @@ public class GameMenu : MonoBehaviour
         ExitButton.gameObject.SetActive(false);
 
         int soundFxOn = PlayerPrefs.GetInt("SoundFx");
-        int mOn = PlayerPrefs.GetInt("Music");
+        int musicOn = PlayerPrefs.GetInt("Music");
 
         if (soundFxOn == 0)
         {
@@ -93,7 +93,7 @@ public class GameMenu : MonoBehaviour
             SoundFxOn.gameObject.SetActive(false);
             SoundFxOff.gameObject.SetActive(true);
         }
-        if (mOn == 0)
+        if (musicOn == 0)
         {
             MusicOff.gameObject.SetActive(false);
             MusicOn.gameObject.SetActive(true);

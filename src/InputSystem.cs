@@ -52,10 +52,10 @@ public class InputSystem : MonoBehaviour {
 
             foreach (var itemGO in allObj)
             {
-                var avatar = itemGO.GetComponent<BeamTrap>();
-                if (avatar != null) { avatar.PermoDeath(); }
-                var detective = itemGO.GetComponent<BlockTrap>();
-                if (detective != null) { detective.PermoDeath();  }
+                var beamTrap = itemGO.GetComponent<BeamTrap>();
+                if (beamTrap != null) { beamTrap.PermoDeath(); }
+                var blockTrap = itemGO.GetComponent<BlockTrap>();
+                if (blockTrap != null) { blockTrap.PermoDeath();  }
             }
         }
 

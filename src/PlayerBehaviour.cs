@@ -387,10 +387,10 @@ public class PlayerBehaviour : MonoBehaviour
         }
         if (cell.LiftBack != null)
         {
-            var on = cell.LiftBack.GetComponentInChildren<LiftChanger>();
-            if (on != null)
+            var liftChanger = cell.LiftBack.GetComponentInChildren<LiftChanger>();
+            if (liftChanger != null)
             {
-                on.On();
+                liftChanger.On();
             }
         }
     }
@@ -442,12 +442,12 @@ public class PlayerBehaviour : MonoBehaviour
 
     public void Win()
     {
-        int koef = 0;
+        int winX = 0;
         if (gameObject.name == "Detective")
         {
-            koef = 5;
+            winX = 5;
         }
-        var cell = MyRoom.RoomCells[y].FloorCell[koef];
+        var cell = MyRoom.RoomCells[y].FloorCell[winX];
         var pos = cell.Root.transform.position;
         pos.x -= boundsH;
         pos.y +=  0.1f;
