@@ -5,16 +5,16 @@ public class CharacterChoosePopup : MonoBehaviour
     public GuiButton DetectiveButton; 
     public GuiButton GirldButton;
 
-    private static CharacterChoosePopup instanse;
+    private static CharacterChoosePopup instance;
 
-    public static CharacterChoosePopup Instanse
+    public static CharacterChoosePopup Instance
     {
-        get { return instanse; }
+        get { return instance; }
     }
 
     void Start()
     {
-        instanse = this;
+        instance = this;
         InputSystem.Instance.CanInput = false;
         DetectiveButton.OnClickAction += OnDetectiveClick;
         GirldButton.OnClickAction += OnGirlClick;  
@@ -22,7 +22,7 @@ public class CharacterChoosePopup : MonoBehaviour
 
     private void DestroyThis()
     {
-        instanse = null;
+        instance = null;
         Destroy(gameObject);
     }
 

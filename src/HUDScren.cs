@@ -65,7 +65,7 @@ public class HUDScren : MonoBehaviour {
     private void Start()
     {
         ReplayButton.OnClickAction += OnReplayButton;
-        MenuButton.OnClickAction += OnMenuNutton;
+        MenuButton.OnClickAction += OnMenuButton;
 
         instance = this;
         int triesCount = PlayerPrefs.GetInt("LevelTry" + Application.loadedLevel);
@@ -93,7 +93,7 @@ public class HUDScren : MonoBehaviour {
     private void OnDestroy()
     {
         ReplayButton.OnClickAction -= OnReplayButton;
-        MenuButton.OnClickAction -= OnMenuNutton;
+        MenuButton.OnClickAction -= OnMenuButton;
     }
 
     private void OnReplayButton()
@@ -101,7 +101,7 @@ public class HUDScren : MonoBehaviour {
         Application.LoadLevel(Application.loadedLevel);
     }
 
-    private void OnMenuNutton()
+    private void OnMenuButton()
     {
         GameMenu.Create();
     }

@@ -24,10 +24,10 @@ public class InputSystem : MonoBehaviour {
         {
             return;
         }
-        var hendler = MoveAction;
-        if (hendler != null)
+        var handler = MoveAction;
+        if (handler != null)
         {
-            hendler(currentType);
+            handler(currentType);
         }
     }
 

@@ -8,7 +8,7 @@ public class LiftChanger : MonoBehaviour,ISwitch{
 
 	private Room curRoom;
 
-	public Room currenRoom{
+	public Room CurrentRoom{
 		get{
 			if (curRoom == null){
 				curRoom = IsLeftRoom ? GameManager.Instance.Detective.MyRoom : GameManager.Instance.Girl.MyRoom;
@@ -34,9 +34,9 @@ public class LiftChanger : MonoBehaviour,ISwitch{
 			for (int k = 0; k < li; k++){
 				int xCoord = (int)LiftsCoords[k].x;
 				int yCoord = (int)LiftsCoords[k].y;
-				int currentFloor = CalculatetFloor(LiftsToMove[k].position.y);
+				int currentFloor = CalculateFloor(LiftsToMove[k].position.y);
 
-				if (currenRoom.RoomCells[yCoord].FloorCell[xCoord].TypeCell == RoomType.Lift || currentFloor == yCoord) continue;
+				if (CurrentRoom.RoomCells[yCoord].FloorCell[xCoord].TypeCell == RoomType.Lift || currentFloor == yCoord) continue;
 				curRoom.RoomCells[yCoord].FloorCell[xCoord].TypeCell = RoomType.Lift;
 				curRoom.RoomCells[yCoord].FloorCell[xCoord].Root = LiftsToMove[k];
 				curRoom.RoomCells[currentFloor].FloorCell[xCoord].TypeCell = RoomType.PlaceForLift;
@@ -57,7 +57,7 @@ public class LiftChanger : MonoBehaviour,ISwitch{
 
     }
 
-	private int CalculatetFloor(float y){
+	private int CalculateFloor(float y){
 		float floorY = 4.155f;
 		for (int i = 0; i < 5; i++){
 			if (floorY > y && y >= (floorY - roomH)){

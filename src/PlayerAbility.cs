@@ -19,10 +19,10 @@ public class PlayerAbility : ButtonScaleAnimation {
     {
         base.OnClick();
         if (Charges < 1) { return; }
-        var hendler = OnMcLeftAbilityClick;
-        if (hendler != null)
+        var handler = OnMcLeftAbilityClick;
+        if (handler != null)
         {
-            hendler();
+            handler();
         }
         if (isLeRightSpell)
         {
