@@ -56,7 +56,7 @@ public class GameButton : MonoBehaviour,ISwitch{
         
         if (OnSwitch != null)
         {
-            for (int i = OnSwitch.Count, j = 0; j < i; j++)
+            for (int j = 0; j < OnSwitch.Count; j++)
             {
 
                 var switcher = OnSwitch[j].gameObject.GetComponent(typeof(ISwitch)) as ISwitch;
@@ -133,7 +133,7 @@ public class GameButton : MonoBehaviour,ISwitch{
 		int hashOff = Animator.StringToHash(OffAnimation);
 		anim.Play(hashOff); // Включаем нужную анимацию
 		
-		for (int i = OnSwitch.Count, j = 0; j < i; j++){
+		for (int j = 0; j < OnSwitch.Count; j++){
 			var switcher = OnSwitch[j].GetComponent(typeof(ISwitch)) as ISwitch;
 			if (SwitchState[j] && switcher.IsOnNow()){
 				switcher.Off();

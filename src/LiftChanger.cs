@@ -30,8 +30,7 @@ public class LiftChanger : MonoBehaviour,ISwitch{
 	
 	public void On(){
 		if (LiftsToMove != null && LiftsToMove.Count > 0 && LiftsToMove[0] != null){
-			int li = LiftsToMove.Count;
-			for (int k = 0; k < li; k++){
+			for (int k = 0; k < LiftsToMove.Count; k++){
 				int xCoord = (int)LiftsCoords[k].x;
 				int yCoord = (int)LiftsCoords[k].y;
 				int currentFloor = CalculateFloor(LiftsToMove[k].position.y);

@@ -39,8 +39,7 @@ public class LoosePopup : MonoBehaviour {
                 Application.LoadLevel(1);
                 return;
             }
-            int levelNumber = Application.loadedLevel;
-            PlayerPrefs.DeleteKey("LevelTry" + levelNumber);
+            PlayerPrefs.DeleteKey("LevelTry" + Application.loadedLevel);
             Application.LoadLevel(1);
         }
         else
