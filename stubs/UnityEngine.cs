@@ -544,13 +544,11 @@ namespace UnityEngine
     public class Material
     {
         public Color color = Color.white;
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public Material() { }
-        public Material(Material source) { color = source.color; floats = new Dictionary<string, float>(source.floats); }
+        public Material(Material source) { color = source.color; }
 
-        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0; }
+        public void SetFloat(string propertyName, float value) { }
     }
 
     public struct Bounds

@@ -82,14 +82,6 @@ public class iTween : MonoBehaviour
         };
     }
 
-    public static void MoveAdd(GameObject target, Hashtable args)
-    {
-        var tr = target.transform;
-        var from = tr.position;
-        var to = from + (Vector3)args["amount"];
-        Launch(target, "move", args).apply = t => tr.position = Vector3.Lerp(from, to, t);
-    }
-
     public static void PunchScale(GameObject target, Vector3 amount, float time)
     {
         var tr = target.transform;
